@@ -1,0 +1,32 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SlowMotion : MonoBehaviour
+{
+    [SerializeField] private float slowdownForce;
+    [SerializeField] private float slowdownDuration;
+    [SerializeField] private GameObject postProcessing;
+    [SerializeField] private AudioSource slowMotionEffect;
+    [SerializeField] private AudioSource BGMusic;
+    public void isInSlowmotion()
+    {
+        StartCoroutine(SlowMotionTime());
+    }
+
+    private IEnumerator SlowMotionTime()
+    {
+        slowMotionEffect.Play();
+        BGMusic.pitch = 0.5f;
+        float fixedTime = Time.fixedDeltaTime;
+        Time.timeScale = slowdownForce;
+        Time.fixedDeltaTime = Time.timeScale * 0.02f;
+        postProcessing.SetActive(true);
+        yield return new WaitForSecondsRealtime(slowdownDuration);
+        Time.timeScale = 1;
+        Time.fixedDeltaTime = fixedTime;
+        postProcessing.SetActive(false);
+        slowMotionEffect.Pause();
+        BGMusic.pitch = 1f;
+    }
+}
