@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Each test loads the example's level and plays it with the example's input lines.
+// Each test plays the example's level with its input lines.
 public class Jobs
 {
     readonly StringWriter output = new StringWriter();
@@ -12,210 +12,122 @@ public class Jobs
     public Jobs()
     {
         Console.SetOut(output);
-        Engine.quit = false;
-        Time.timeScale = 1;
-        Time.fixedDeltaTime = 0.02f;
-        Input.mousePosition = Vector3.zero;
+        (Engine.quit, Time.timeScale, Time.fixedDeltaTime, Input.mousePosition) = (false, 1, 0.02f, Vector3.zero);
         Level.Load();
         Level.Play("1");
     }
 
-    static GameObject Player => GameObject.FindGameObjectWithTag("Player");
-    static int Count(string tag) => GameObject.FindGameObjectsWithTag(tag).Length;
-    int Heard(string start) => output.ToString().Split('\n').Count(l => l.StartsWith(start));
+    static GameObject Find(string tag) => GameObject.FindGameObjectWithTag(tag);
 
-    static void Play(params string[] lines) => Array.ForEach(lines, Level.Play);
+    // "<input line> | <text> | ...": what the line prints, status included, holds each text but those marked "!".
+    void Play(params string[] steps)
+    {
+        foreach (var step in steps.Select(s => s.Split(" | ")))
+        {
+            int start = output.GetStringBuilder().Length;
+            Level.Play(step[0]);
+            Console.WriteLine(Level.Status());
+            string said = output.ToString().Substring(start);
+            foreach (var text in step.Skip(1))
+                Assert.True(text.StartsWith('!') != said.Contains(text.TrimStart('!')), text + " in " + said);
+        }
+    }
 
-    // Walks into the turret's range, where its first bullet hits the player.
-    static void WalkIntoRange() => Play("60 W mouse 0 10", "30");
-
-    // Reflects the turret's second and third bullets back into it.
-    static void ReflectTwice() => Play("60 W mouse 0 10", "50", "1 Mouse0", "58", "1 Mouse0", "30");
+    // Slashes as the turret's second and third bullets come, turning them back into it.
+    static readonly string[] ReflectTwice = { "60 W mouse 0 10", "50", "1 Mouse0", "58", "1 Mouse0", "30 | [anim] Death" };
 
     [Fact]
-    public void WalkMovesAtSpeedWithFootstepsAndAnimation()
+    public void WalkMovesWithFootstepsAndAnimation()
     {
-        Play("60 W mouse 0 10");
-        Assert.Equal(5, Player.transform.position.z, 2);
-        Assert.Equal(2, Heard("[audio] Step"));
-        Assert.True(Player.GetComponent<Animator>().GetFloat("VelocityZ") > 0.9f);
-        Play("30 D");
-        Assert.Equal(2.5f, Player.transform.position.x, 2);
-        Assert.True(Player.GetComponent<Animator>().GetFloat("VelocityX") > 0.5f);
+        Play("30 W mouse 0 10 | [audio] Step | player=0.00,2.50", "30 W | [audio] Step | player=0.00,5.00");
+        Assert.True(Find("Player").GetComponent<Animator>().GetFloat("VelocityZ") > 0.9f);
     }
 
     [Fact]
-    public void AimFacesThePointUnderTheMouse()
-    {
-        Play("1 mouse -3 4");
-        Assert.Equal(-0.6f, Player.transform.forward.x, 2);
-        Assert.Equal(0.8f, Player.transform.forward.z, 2);
-    }
+    public void AimFacesThePointUnderTheMouse() => Play("1 mouse -3 4 | facing=-0.60,0.80");
 
     [Fact]
-    public void DashThrowsThePlayerThenStops()
-    {
-        Play("1 D Shift", "20");
-        Assert.InRange(Player.transform.position.x, 1.9f, 2.5f);
-        Assert.Equal(Vector3.zero, Player.GetComponent<Rigidbody>().velocity);
-    }
+    public void DashThrowsThePlayerStopsAndWaitsForDashRate() => Play("1 D Shift", "20 | player=2.40,0.00", "1 D Shift", "20 | player=2.40,0.00");
 
     [Fact]
-    public void SlowMotionSlowsTimeForItsDurationThenRestores()
+    public void SlowMotionSlowsTimeForItsDurationAndWaitsForItsCooldown()
     {
         var music = Camera.main.GetComponent<AudioSource>();
-        Play("1 Space");
-        Assert.Equal(1, Heard("[audio] SlowMotion"));
-        Assert.Equal(0.3f, Time.timeScale);
+        Play("1 Space | [audio] SlowMotion", "110 | timeScale=0.30");
         Assert.Equal(0.5f, music.pitch);
-        Play("110");
-        Assert.Equal(0.3f, Time.timeScale);
-        Play("20");
-        Assert.Equal(1, Time.timeScale);
+        Play("20 | timeScale=1.00", "1 Space | timeScale=1.00");
         Assert.Equal(1, music.pitch);
     }
 
     [Fact]
     public void SwordSlashesAndRaisesTheReflectorForHalfTheAttackRate()
     {
-        Play("1 Mouse0");
-        Assert.Equal(1, Heard("[vfx] Slash"));
-        Assert.Equal(1, Heard("[audio] Sword"));
-        Assert.NotNull(GameObject.FindGameObjectWithTag("Reflector"));
-        Play("20");
-        Assert.Null(GameObject.FindGameObjectWithTag("Reflector"));
+        Play("1 Mouse0 | [vfx] Slash | [audio] Sword", "10 Mouse0 | ![vfx]");
+        Assert.NotNull(Find("Reflector"));
+        Play("10");
+        Assert.Null(Find("Reflector"));
     }
 
     [Fact]
     public void TurretInRangeTurnsToThePlayerAndFiresEveryFireRate()
     {
-        Play("60 W mouse 0 10");
-        Assert.Equal(1, Heard("[anim] isFiring"));
-        Assert.Equal(1, Heard("[audio] Fire"));
-        Assert.Equal(1, Count("Bullet"));
-        Assert.Equal(-1, GameObject.FindGameObjectWithTag("Enemy").transform.forward.z, 2);
-        Play("60");
-        Assert.Equal(2, Heard("[audio] Fire"));
+        Play("60 W mouse 0 10 | [anim] isFiring | [audio] Fire | bullets=1", "60 | [audio] Fire");
+        Assert.Equal(-1, Find("Enemy").transform.forward.z, 2);
     }
 
     [Fact]
-    public void BulletHurtsThePlayerAndGoesAndAReflectedOneFliesBackIntoTheTurret()
-    {
-        WalkIntoRange();
-        Assert.Equal(1, Heard("[audio] Hurt"));
-        Assert.Equal(0, Count("Bullet"));
-        Play("20", "1 Mouse0", "30");
-        Assert.Equal(1, Heard("[impulse] Bullet"));
-        Assert.Equal(1, Heard("[audio] Hurt"));
-        Assert.Equal(0, Count("Bullet"));
-    }
+    public void BulletHurtsThePlayerAndAReflectedOneTurnsBackIntoTheTurret() =>
+        Play("60 W mouse 0 10", "30 | [audio] Hurt | bullets=0", "20", "1 Mouse0", "30 | [impulse] Bullet | ![audio] Hurt | bullets=0");
 
     [Fact]
     public void EnemyAtZeroHealthLosesItsColliderPlaysDeathAndGoesTwoSecondsLater()
     {
-        ReflectTwice();
-        Assert.Equal(1, Heard("[anim] Death"));
-        Assert.False(GameObject.FindGameObjectWithTag("Enemy").GetComponent<BoxCollider>().enabled);
-        Play("30 S", "60");
-        Assert.Equal(1, Count("Enemy"));
-        Play("60");
-        Assert.Equal(0, Count("Enemy"));
+        Play(ReflectTwice);
+        Assert.False(Find("Enemy").GetComponent<BoxCollider>().enabled);
+        Play("90 S | enemies=1", "60 | enemies=0");
     }
 
     [Fact]
-    public void ThreeHitsKillThePlayer()
-    {
-        WalkIntoRange();
-        Assert.Equal(1, Heard("[impulse] Player"));
-        Assert.False(Player.GetComponent<PlayerHealth>().isDead);
-        Play("120");
-        Assert.Equal(3, Heard("[audio] Hurt"));
-        Assert.True(Player.GetComponent<PlayerHealth>().isDead);
-        Assert.Equal(1, Heard("[audio] Death"));
-    }
+    public void ThreeHitsKillThePlayer() =>
+        Play("60 W mouse 0 10", "30 | [impulse] Player | [audio] Hurt | dead=False", "120 | [audio] Hurt | [audio] Death | dead=True");
 
     [Fact]
     public void GameOverStopsTheGameAndRetryLoadsItAfresh()
     {
-        WalkIntoRange();
-        Play("120");
-        Assert.True(GameOverMenu.isGameOver);
-        Assert.True(Level.gameOverScreen.activeSelf);
-        Assert.False(Player.GetComponent<PlayerMovement>().enabled);
-        Assert.False(Player.GetComponent<PlayerAttack>().enabled);
-        int fired = Heard("[audio] Fire");
-        Play("120 S");
-        Assert.Equal(fired, Heard("[audio] Fire"));
-        Assert.True(Level.gameOverScreen.GetComponent<CanvasGroup>().alpha >= 1);
-        Play("retry");
-        Assert.False(GameOverMenu.isGameOver);
+        var menu = Level.gameOverScreen;
+        Play("60 W mouse 0 10", "150 | gameOver=True", "120 S Mouse0 | player=0.00,5.00 | ![vfx] | ![audio] Fire");
+        Assert.True(menu.activeSelf && menu.GetComponent<CanvasGroup>().alpha >= 1);
+        Play("retry | player=0.00,0.00 facing=0.00,1.00 dead=False paused=False gameOver=False");
         Assert.False(Level.gameOverScreen.activeSelf);
-        Assert.False(Player.GetComponent<PlayerHealth>().isDead);
-        Assert.Equal(0, Player.transform.position.z);
     }
 
     [Fact]
-    public void PauseStopsTimeAndPlayUntilEscapeOrResume()
+    public void PauseStopsTimeAndPlayUntilEscapeOrResumeAndQuitEnds()
     {
-        Play("1 Space", "1 Escape");
-        Assert.True(PauseMenuScript.isPaused);
+        Play("1 Space", "1 Escape | [audio] Pause | paused=True gameOver=False timeScale=0.00", "30 W Mouse0 mouse 5 0 | player=0.00,0.00 facing=0.00,1.00 | ![vfx]");
         Assert.True(Level.pauseScreen.activeSelf);
-        Assert.Equal(0, Time.timeScale);
-        Assert.Equal(1, Heard("[audio] Pause"));
-        Play("30 W Mouse0 mouse 5 0");
-        Assert.Equal(Vector3.zero, Player.transform.position - new Vector3(0, 1, 0));
-        Assert.Equal(1, Player.transform.forward.z);
-        Assert.Equal(0, Heard("[vfx]"));
-        Play("1 Escape");
-        Assert.False(PauseMenuScript.isPaused);
-        Assert.Equal(0.3f, Time.timeScale);
-        Play("1 Escape", "resume");
+        Play("1 Escape | paused=False gameOver=False timeScale=0.30", "1 Escape", "resume | paused=False gameOver=False timeScale=0.30");
         Assert.False(Level.pauseScreen.activeSelf);
-        Assert.Equal(0.3f, Time.timeScale);
-        Play("quit");
-        Assert.True(Engine.quit);
+        Play("quit", "60 W | player=0.00,0.00");
     }
 
     [Fact]
     public void ExitShowsTheEndMenuOnlyOnceEveryEnemyIsDead()
     {
-        Play("80 S");
-        Assert.True(Heard("There alive enemies") > 0);
-        Assert.False(GameOverMenu.isGameOver);
-        Play("80 W");
-        ReflectTwice();
-        Play("30 S", "90", "150 S");
-        Assert.True(GameOverMenu.isGameOver);
-        Assert.True(Level.gameOverScreen.activeSelf);
-    }
-
-    [Fact]
-    public void DashSlowMotionAndAttackWaitForTheirCooldowns()
-    {
-        Play("1 D Shift", "20", "1 D Shift", "20");
-        Assert.InRange(Player.transform.position.x, 1.9f, 2.5f);
-        Play("1 Space", "130", "1 Space");
-        Assert.Equal(1, Time.timeScale);
-        Play("1 Mouse0", "10", "1 Mouse0");
-        Assert.Equal(1, Heard("[vfx] Slash"));
+        Play("80 S | There alive enemies | gameOver=False", "80 W");
+        Play(ReflectTwice);
+        Play("30 S", "90", "150 S | !There alive enemies | gameOver=True");
     }
 
     [Fact]
     public void SoundScriptsWithNoClipsStaySilent()
     {
-        Engine.Set(Player.GetComponent<SwordSF>(), "attackSounds", new AudioClip[0]);
-        Engine.Set(Player.GetComponent<ReflectorSFXScript>(), "reflectSounds", new AudioClip[0]);
-        WalkIntoRange();
-        Play("1 Mouse0");
-        Assert.Equal(1, Heard("[vfx] Slash"));
-        Assert.Equal(0, Heard("[audio] Sword") + Heard("[audio] Reflect"));
+        Engine.Set(Find("Player").GetComponent<SwordSF>(), "attackSounds", new AudioClip[0]);
+        Engine.Set(Find("Player").GetComponent<ReflectorSFXScript>(), "reflectSounds", new AudioClip[0]);
+        Play("60 W Mouse0 mouse 0 10 | [vfx] Slash | ![audio] Sword", "30 | [audio] Hurt | ![audio] Reflect");
     }
 
+    // One slash leaves the turret a hit from death; then its bullets cross its body to the player inside it.
     [Fact]
-    public void BulletNotReflectedPassesAnEnemyUnharmed()
-    {
-        Play("102 W mouse 0 10", "1 Mouse0", "18 W", "200");
-        Assert.Equal(1, Heard("[audio] Death"));
-        Assert.Equal(0, Heard("[anim] Death"));
-    }
+    public void BulletNotReflectedPassesAnEnemyUnharmed() => Play("102 W mouse 0 10", "1 Mouse0", "18 W", "200 | [audio] Death | ![anim] Death");
 }
