@@ -1,19 +1,14 @@
 // A stand-in for Unity's scenes and effects and Cinemachine's impulse, not the real ones.
 using System;
-using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-    }
+    public record struct Scene(int buildIndex);
 
-    // The load takes place as the next frame begins.
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.pending = sceneBuildIndex;
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.active };
+        public static Scene GetActiveScene() => new Scene(Engine.active);
     }
 }
 
@@ -27,7 +22,7 @@ namespace UnityEngine.VFX
 
 namespace Cinemachine
 {
-    public class CinemachineImpulseSource : Behaviour
+    public class CinemachineImpulseSource : UnityEngine.Behaviour
     {
         public void GenerateImpulse() => Console.WriteLine("[impulse] " + gameObject.name);
     }

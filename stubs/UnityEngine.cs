@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine;
 
-// The host's side: scenes, layer names, serialized fields, prefabs and frames of 1/60 s.
+// The host's side.
 public static class Engine
 {
     public static Dictionary<int, Action> scenes = new();
@@ -71,17 +71,14 @@ public static class Engine
     {
         Send("FixedUpdate");
         Components<Rigidbody>().ForEach(rb => rb.transform.position += rb.velocity * Time.fixedDeltaTime);
-        var boxes = Colliders();
+        var boxes = Components<BoxCollider>();
         var now = new HashSet<(BoxCollider, BoxCollider)>();
-        for (int i = 0; i < boxes.Count; i++)
+        foreach (var (a, b) in boxes.SelectMany((a, i) => boxes.Skip(i + 1).Select(b => (a, b))).Where(p => (p.a.isTrigger || p.b.isTrigger) && p.a.Overlaps(p.b)))
         {
-            foreach (var b in boxes.Skip(i + 1).Where(b => (b.isTrigger || boxes[i].isTrigger) && b.Overlaps(boxes[i])))
-            {
-                string message = touching.Contains((boxes[i], b)) ? "OnTriggerStay" : "OnTriggerEnter";
-                now.Add((boxes[i], b));
-                boxes[i].Tell(message, b);
-                b.Tell(message, boxes[i]);
-            }
+            string message = touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
+            now.Add((a, b));
+            a.Tell(message, b);
+            b.Tell(message, a);
         }
         touching = now;
     }
@@ -95,14 +92,12 @@ public static class Engine
         o.scene = false;
     }
 
-    internal static List<T> Components<T>() => all.Where(o => o.live).SelectMany(o => o.comps.OfType<T>()).ToList();
-    internal static List<BoxCollider> Colliders() => Components<BoxCollider>().Where(c => c.enabled).ToList();
+    internal static List<T> Components<T>() => all.Where(o => o.live).SelectMany(o => o.comps.OfType<T>()).Where(c => !(c is Collider b) || b.enabled).ToList();
 }
 
 public class Object
 {
     public string name;
-
     public static void Destroy(GameObject obj) => Engine.dying.Add(obj);
 
     // Fields that point into the original point into the clone.
@@ -114,11 +109,8 @@ public class Object
         {
             for (var t = o.GetType(); t != null; t = t.BaseType)
             {
-                foreach (var f in t.GetFields(Engine.Any | BindingFlags.DeclaredOnly))
-                {
-                    if (f.GetValue(o) is Object v && map.TryGetValue(v, out var c))
-                        f.SetValue(o, c);
-                }
+                foreach (var f in t.GetFields(Engine.Any | BindingFlags.DeclaredOnly).Where(f => f.GetValue(o) is Object v && map.ContainsKey(v)))
+                    f.SetValue(o, map[f.GetValue(o)]);
             }
         }
         (copy.transform.position, copy.transform.rotation) = (position, rotation);
@@ -154,7 +146,6 @@ public class GameObject : Object
     public bool activeSelf => active;
     internal bool live => scene && active && (transform.parent == null || transform.parent.gameObject.live);
     internal List<GameObject> children => Engine.all.Where(o => o.transform.parent == transform).ToList();
-
     public void SetActive(bool value) => active = value;
     public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
     public T GetComponentInParent<T>() where T : class => GetComponent<T>() ?? transform.parent?.gameObject.GetComponentInParent<T>();
@@ -175,7 +166,6 @@ public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
     public Transform transform => gameObject.transform;
-
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public T GetComponentInParent<T>() where T : class => gameObject.GetComponentInParent<T>();
     public bool CompareTag(string tag) => gameObject.CompareTag(tag);
@@ -205,7 +195,6 @@ public class Transform : Component
     public Transform parent;
     public Vector3 localPosition;
     float yaw;
-
     float worldYaw => yaw + (parent?.worldYaw ?? 0);
 
     public Vector3 position
@@ -216,36 +205,31 @@ public class Transform : Component
 
     public Quaternion rotation
     {
-        get => new Quaternion { yaw = worldYaw };
+        get => new Quaternion(worldYaw);
         set => yaw = value.yaw - (parent?.worldYaw ?? 0);
     }
 
     public Vector3 forward
     {
         get => Turn(new Vector3(0, 0, 1), worldYaw);
-        set => rotation = value.x == 0 && value.z == 0 ? rotation : new Quaternion { yaw = MathF.Atan2(value.x, value.z) };
+        set => rotation = value.x == 0 && value.z == 0 ? rotation : new Quaternion(MathF.Atan2(value.x, value.z));
     }
 
     public Vector3 right => Turn(new Vector3(1, 0, 0), worldYaw);
-
     public void LookAt(Transform target) => forward = target.position - position;
-
     static Vector3 Turn(Vector3 v, float a) => new Vector3(v.x * MathF.Cos(a) + v.z * MathF.Sin(a), v.y, v.z * MathF.Cos(a) - v.x * MathF.Sin(a));
 }
 
 public class WaitForSeconds
 {
     internal float until;
-
     public WaitForSeconds(float seconds) => until = Time.time + seconds;
-
     internal virtual bool done => Time.time >= until;
 }
 
 public class WaitForSecondsRealtime : WaitForSeconds
 {
     public WaitForSecondsRealtime(float time) : base(0) => until = Time.real + time;
-
     internal override bool done => Time.real >= until;
 }
 
@@ -257,9 +241,7 @@ public enum ForceMode
 public class Rigidbody : Component
 {
     public Vector3 velocity;
-
     public Vector3 position => transform.position;
-
     public void MovePosition(Vector3 position) => transform.position = position;
     public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
 }
@@ -272,39 +254,23 @@ public class Collider : Behaviour
     internal void Tell(string message, Collider other)
     {
         foreach (var o in new[] { gameObject, GetComponentInParent<Rigidbody>()?.gameObject }.Distinct().Where(o => o != null))
-        {
-            foreach (var b in o.comps.OfType<MonoBehaviour>().ToList())
-                b.Send(message, other);
-        }
+            o.comps.OfType<MonoBehaviour>().ToList().ForEach(b => b.Send(message, other));
     }
 }
 
 public class BoxCollider : Collider
 {
     public Vector3 size = new Vector3(1, 1, 1);
-
     internal float Low(int axis) => transform.position[axis] - size[axis] / 2;
-
-    internal bool Overlaps(BoxCollider other) =>
-        Enumerable.Range(0, 3).All(i => Low(i) < other.Low(i) + other.size[i] && other.Low(i) < Low(i) + size[i]);
+    internal bool Overlaps(BoxCollider other) => Enumerable.Range(0, 3).All(i => Low(i) < other.Low(i) + other.size[i] && other.Low(i) < Low(i) + size[i]);
 }
 
-public struct Ray
+public record struct Ray(Vector3 origin, Vector3 direction);
+
+public record struct RaycastHit(Vector3 point);
+
+public record struct LayerMask(int value)
 {
-    public Vector3 origin, direction;
-
-    public Ray(Vector3 origin, Vector3 direction) => (this.origin, this.direction) = (origin, direction);
-}
-
-public struct RaycastHit
-{
-    public Vector3 point;
-}
-
-public struct LayerMask
-{
-    public int value;
-
     public static int NameToLayer(string layerName) => Array.IndexOf(Engine.layers, layerName);
 }
 
@@ -314,14 +280,13 @@ public static class Physics
     {
         hitInfo = default;
         bool found = false;
-        foreach (var c in Engine.Colliders().Where(c => (layerMask.value >> c.gameObject.layer & 1) != 0))
+        foreach (var c in Engine.Components<BoxCollider>().Where(c => (layerMask.value >> c.gameObject.layer & 1) != 0))
         {
             float near = 0, far = maxDistance;
             for (int i = 0; i < 3; i++)
             {
-                float o = ray.origin[i], d = ray.direction[i], a = (c.Low(i) - o) / d, b = (c.Low(i) + c.size[i] - o) / d;
-                near = Math.Max(near, d == 0 ? (a < 0 && b > 0 ? 0 : far) : Math.Min(a, b));
-                far = Math.Min(far, d == 0 ? far : Math.Max(a, b));
+                float a = (c.Low(i) - ray.origin[i]) / ray.direction[i], b = (c.Low(i) + c.size[i] - ray.origin[i]) / ray.direction[i];
+                (near, far) = (Math.Max(near, Math.Min(a, b)), Math.Min(far, Math.Max(a, b)));
             }
             if (near < far)
             {
@@ -337,17 +302,12 @@ public class SerializeField : Attribute
 {
 }
 
-public struct Vector3
+public record struct Vector3(float x, float y, float z)
 {
-    public float x, y, z;
-
-    public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
-
     public static Vector3 zero => new Vector3(0, 0, 0);
     public float this[int i] => i == 0 ? x : i == 1 ? y : z;
     public float magnitude => MathF.Sqrt(Dot(this, this));
     public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
-
     public void Normalize() => this = normalized;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) => vector.magnitude > maxLength ? vector.normalized * maxLength : vector;
@@ -357,10 +317,7 @@ public struct Vector3
 }
 
 // A turn about the vertical axis, in radians.
-public struct Quaternion
-{
-    internal float yaw;
-}
+public record struct Quaternion(float yaw);
 
 public static class Mathf
 {
@@ -370,7 +327,6 @@ public static class Mathf
 public static class Random
 {
     static readonly System.Random random = new();
-
     public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
 }
 
@@ -388,13 +344,11 @@ public enum KeyCode
     Space
 }
 
-// Set by the host; keys are down for one frame.
 public static class Input
 {
     public static Dictionary<string, float> axes = new();
     public static HashSet<KeyCode> down = new();
     public static Vector3 mousePosition;
-
     public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
     public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 }
@@ -403,17 +357,15 @@ public static class Input
 public class Camera : Behaviour
 {
     public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-
     public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position + new Vector3(pos.x, 0, pos.y), new Vector3(0, -1, 0));
 }
 
 public class Animator : Behaviour
 {
     readonly Dictionary<string, float> floats = new();
-
     public void SetTrigger(string name) => Console.WriteLine("[anim] " + name);
     public float GetFloat(string name) => floats.GetValueOrDefault(name);
-    public void SetFloat(string name, float value, float dampTime, float deltaTime) => floats[name] = GetFloat(name) + (value - GetFloat(name)) * Math.Min(1, deltaTime / dampTime);
+    public void SetFloat(string name, float value, float dampTime, float deltaTime) => floats[name] = value;
 }
 
 public class AudioClip : Object

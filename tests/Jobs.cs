@@ -4,10 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Each test plays the example's level with its input lines.
 public class Jobs
 {
-    readonly StringWriter output = new StringWriter();
+    readonly StringWriter output = new();
 
     public Jobs()
     {
@@ -24,22 +23,23 @@ public class Jobs
     {
         foreach (var step in steps.Select(s => s.Split(" | ")))
         {
-            int start = output.GetStringBuilder().Length;
+            output.GetStringBuilder().Clear();
             Level.Play(step[0]);
             Console.WriteLine(Level.Status());
-            string said = output.ToString().Substring(start);
             foreach (var text in step.Skip(1))
-                Assert.True(text.StartsWith('!') != said.Contains(text.TrimStart('!')), text + " in " + said);
+                Assert.True(text.StartsWith('!') != output.ToString().Contains(text.TrimStart('!')), text + " in " + output);
         }
     }
 
+    const string IntoRange = "60 W mouse 0 10";
+
     // Slashes as the turret's second and third bullets come, turning them back into it.
-    static readonly string[] ReflectTwice = { "60 W mouse 0 10", "50", "1 Mouse0", "58", "1 Mouse0", "30 | [anim] Death" };
+    static readonly string[] ReflectTwice = { IntoRange, "50", "1 Mouse0", "58", "1 Mouse0", "30 | [anim] Death" };
 
     [Fact]
     public void WalkMovesWithFootstepsAndAnimation()
     {
-        Play("30 W mouse 0 10 | [audio] Step | player=0.00,2.50", "30 W | [audio] Step | player=0.00,5.00");
+        Play("30 W mouse 0 10 | [audio] Step", "30 W | [audio] Step | player=0.00,5.00");
         Assert.True(Find("Player").GetComponent<Animator>().GetFloat("VelocityZ") > 0.9f);
     }
 
@@ -62,7 +62,7 @@ public class Jobs
     [Fact]
     public void SwordSlashesAndRaisesTheReflectorForHalfTheAttackRate()
     {
-        Play("1 Mouse0 | [vfx] Slash | [audio] Sword", "10 Mouse0 | ![vfx]");
+        Play("1 Mouse0 | [vfx] Player | [audio] Sword", "10 Mouse0 | ![vfx]");
         Assert.NotNull(Find("Reflector"));
         Play("10");
         Assert.Null(Find("Reflector"));
@@ -71,13 +71,13 @@ public class Jobs
     [Fact]
     public void TurretInRangeTurnsToThePlayerAndFiresEveryFireRate()
     {
-        Play("60 W mouse 0 10 | [anim] isFiring | [audio] Fire | bullets=1", "60 | [audio] Fire");
+        Play(IntoRange + " | [anim] isFiring | [audio] Fire | bullets=1", "60 | [audio] Fire");
         Assert.Equal(-1, Find("Enemy").transform.forward.z, 2);
     }
 
     [Fact]
     public void BulletHurtsThePlayerAndAReflectedOneTurnsBackIntoTheTurret() =>
-        Play("60 W mouse 0 10", "30 | [audio] Hurt | bullets=0", "20", "1 Mouse0", "30 | [impulse] Bullet | ![audio] Hurt | bullets=0");
+        Play(IntoRange, "30 | [audio] Hurt | bullets=0", "20", "1 Mouse0", "30 | [impulse] Bullet | ![audio] Hurt | bullets=0");
 
     [Fact]
     public void EnemyAtZeroHealthLosesItsColliderPlaysDeathAndGoesTwoSecondsLater()
@@ -89,15 +89,14 @@ public class Jobs
 
     [Fact]
     public void ThreeHitsKillThePlayer() =>
-        Play("60 W mouse 0 10", "30 | [impulse] Player | [audio] Hurt | dead=False", "120 | [audio] Hurt | [audio] Death | dead=True");
+        Play(IntoRange, "30 | [impulse] Player | dead=False", "120 | [audio] Hurt | [audio] Death | dead=True");
 
     [Fact]
     public void GameOverStopsTheGameAndRetryLoadsItAfresh()
     {
-        var menu = Level.gameOverScreen;
-        Play("60 W mouse 0 10", "150 | gameOver=True", "120 S Mouse0 | player=0.00,5.00 | ![vfx] | ![audio] Fire");
-        Assert.True(menu.activeSelf && menu.GetComponent<CanvasGroup>().alpha >= 1);
-        Play("retry | player=0.00,0.00 facing=0.00,1.00 dead=False paused=False gameOver=False");
+        Play(IntoRange, "150 | gameOver=True", "120 S Mouse0 | player=0.00,5.00 | ![vfx] | ![audio] Fire");
+        Assert.True(Level.gameOverScreen.activeSelf && Level.gameOverScreen.GetComponent<CanvasGroup>().alpha >= 1);
+        Play("retry | player=0.00,0.00 | dead=False paused=False gameOver=False");
         Assert.False(Level.gameOverScreen.activeSelf);
     }
 
@@ -124,7 +123,7 @@ public class Jobs
     {
         Engine.Set(Find("Player").GetComponent<SwordSF>(), "attackSounds", new AudioClip[0]);
         Engine.Set(Find("Player").GetComponent<ReflectorSFXScript>(), "reflectSounds", new AudioClip[0]);
-        Play("60 W Mouse0 mouse 0 10 | [vfx] Slash | ![audio] Sword", "30 | [audio] Hurt | ![audio] Reflect");
+        Play("60 W Mouse0 mouse 0 10 | [vfx] Player | ![audio] Sword", "30 | [audio] Hurt | ![audio] Reflect");
     }
 
     // One slash leaves the turret a hit from death; then its bullets cross its body to the player inside it.

@@ -1,4 +1,4 @@
-// The host's part: builds the level as scene 0 and plays typed input (see README), with a status line after each line.
+// The host's part: builds the level as scene 0 and plays typed input (see README).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,14 +33,15 @@ public static class Level
     public static void Play(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("1").ToList();
+        int Held(string key) => words.Contains(key) ? 1 : 0;
         if (words[0] == "retry")
             gameOver.Retry();
         else if (words[0] == "resume")
             pause.ResumeGame();
         else if (words[0] == "quit")
             pause.QuitGame();
-        Input.axes["Vertical"] = (words.Contains("W") ? 1 : 0) - (words.Contains("S") ? 1 : 0);
-        Input.axes["Horizontal"] = (words.Contains("D") ? 1 : 0) - (words.Contains("A") ? 1 : 0);
+        Input.axes["Vertical"] = Held("W") - Held("S");
+        Input.axes["Horizontal"] = Held("D") - Held("A");
         Input.down.UnionWith(Enum.GetValues<KeyCode>().Where(k => words.Contains(k == KeyCode.LeftShift ? "Shift" : k.ToString())));
         int mouse = words.IndexOf("mouse");
         if (mouse > 0)
@@ -53,7 +54,8 @@ public static class Level
     {
         var player = GameObject.FindGameObjectWithTag("Player").transform;
         var (p, f) = (player.position, player.forward);
-        return Invariant($"t={Time.time:F2} player={p.x:F2},{p.z:F2} facing={f.x:F2},{f.z:F2} dead={player.GetComponent<PlayerHealth>().isDead} paused={PauseMenuScript.isPaused} gameOver={GameOverMenu.isGameOver} timeScale={Time.timeScale:F2} enemies={GameObject.FindGameObjectsWithTag("Enemy").Length} bullets={GameObject.FindGameObjectsWithTag("Bullet").Length}");
+        int Count(string tag) => GameObject.FindGameObjectsWithTag(tag).Length;
+        return Invariant($"t={Time.time:F2} player={p.x:F2},{p.z:F2} facing={f.x:F2},{f.z:F2} dead={player.GetComponent<PlayerHealth>().isDead} paused={PauseMenuScript.isPaused} gameOver={GameOverMenu.isGameOver} timeScale={Time.timeScale:F2} enemies={Count("Enemy")} bullets={Count("Bullet")}");
     }
 
     static void Build()
@@ -68,35 +70,35 @@ public static class Level
         player.AddComponent<Rigidbody>();
         player.AddComponent<Animator>();
         var reflector = Make("Reflector", new Vector3(0, 0, 1), new Vector3(2, 2, 1), "Reflector", true, player.transform);
-        var postProcessing = Make("PostProcessing", Vector3.zero);
+        var postProcessing = Make("PostProcessing");
         reflector.SetActive(false);
         postProcessing.SetActive(false);
         var movement = player.AddComponent<PlayerMovement>();
         var attack = player.AddComponent<PlayerAttack>();
+        var oneShots = player.AddComponent<AudioSource>();
         var health = Add<PlayerHealth>(player, "maxHealth", 3f, "impulseSource", player.AddComponent<CinemachineImpulseSource>(),
             "hurtSound", Sound(player, "Hurt"), "deathSound", Sound(player, "Death"));
         var slowMotion = Add<SlowMotion>(player, "slowdownForce", 0.3f, "slowdownDuration", 2f, "postProcessing", postProcessing,
             "slowMotionEffect", Sound(player, "SlowMotion"), "BGMusic", Sound(camera, "Music"));
         var footsteps = Add<FootstepsScript>(player, "footstepSounds", Clips("Step1", "Step2"), "footstepInterval", 0.5f, "playerMovement", movement);
         Engine.Set(movement, "movementSpeed", 5f, "dashForce", 20f, "dashRate", 1f, "maxSpeed", 20f, "slowMotionCD", 5f,
-            "environmentLayer", new LayerMask { value = 1 << 8 }, "slowMotion", slowMotion, "footsteps", footsteps);
+            "environmentLayer", new LayerMask(1 << 8), "slowMotion", slowMotion, "footsteps", footsteps);
         Engine.Set(attack, "attackRate", 0.5f, "attackDamage", 1, "reflector", reflector,
-            "slashEffect", Make("Slash", Vector3.zero, parent: player.transform).AddComponent<VisualEffect>(),
-            "attackSF", Add<SwordSF>(player, "attackSounds", Clips("Sword1", "Sword2"), "audioSource", player.AddComponent<AudioSource>()),
-            "reflectorSFX", Add<ReflectorSFXScript>(player, "reflectSounds", Clips("Reflect1", "Reflect2"), "audioSource", player.AddComponent<AudioSource>()));
+            "slashEffect", player.AddComponent<VisualEffect>(), "attackSF", Add<SwordSF>(player, "attackSounds", Clips("Sword1", "Sword2"), "audioSource", oneShots),
+            "reflectorSFX", Add<ReflectorSFXScript>(player, "reflectSounds", Clips("Reflect1", "Reflect2"), "audioSource", oneShots));
 
-        var bullet = Make("Bullet", Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f), "Bullet", true);
+        var bullet = Make("Bullet", box: new Vector3(0.5f, 0.5f, 0.5f), tag: "Bullet", isTrigger: true);
         bullet.AddComponent<CinemachineImpulseSource>();
         Add<BulletBehavior>(bullet, "bulletSpeedForce", 10f, "bulletDamage", 1, "rb", bullet.AddComponent<Rigidbody>());
         Engine.Prefab(bullet);
         var turret = Make("Turret", new Vector3(0, 1, 10), new Vector3(12, 2, 12), isTrigger: true);
         Add<Firing>(turret, "fireRate", 1f, "fireSFX", Sound(turret, "Fire"), "bulletObj", bullet,
             "bulletSpawn", Make("BulletSpawn", new Vector3(0, 0, 1), parent: turret.transform).transform, "anim", turret.AddComponent<Animator>());
-        Add<EnemyHealth>(Make("Body", Vector3.zero, new Vector3(1, 2, 1), "Enemy", false, turret.transform), "maxHealth", 2f, "Enemy", turret);
+        Add<EnemyHealth>(Make("Body", box: new Vector3(1, 2, 1), tag: "Enemy", parent: turret.transform), "maxHealth", 2f, "Enemy", turret);
 
-        var ui = Make("UI", Vector3.zero);
-        gameOverScreen = Make("GameOverMenu", Vector3.zero, parent: ui.transform);
-        pauseScreen = Make("PauseMenu", Vector3.zero, parent: ui.transform);
+        var ui = Make("UI");
+        gameOverScreen = Make("GameOverMenu");
+        pauseScreen = Make("PauseMenu");
         gameOver = Add<GameOverMenu>(ui, "gameOverM", gameOverScreen, "gameOverSound", Sound(ui, "GameOver"),
             "gameOverFade", gameOverScreen.AddComponent<CanvasGroup>(), "playerHealth", health,
             "disableScripts", Add<DisableScriptsScript>(ui, "components", new List<MonoBehaviour> { movement, attack }));
@@ -104,7 +106,7 @@ public static class Level
         Add<LevelPassed>(Make("Exit", new Vector3(0, 1, -6), new Vector3(2, 2, 2), isTrigger: true), "gameOverMenu", gameOver);
     }
 
-    static GameObject Make(string name, Vector3 localPosition, Vector3? box = null, string tag = "Untagged", bool isTrigger = false, Transform parent = null)
+    static GameObject Make(string name, Vector3 localPosition = default, Vector3? box = null, string tag = "Untagged", bool isTrigger = false, Transform parent = null)
     {
         var o = new GameObject(name) { tag = tag };
         (o.transform.parent, o.transform.localPosition) = (parent, localPosition);
