@@ -1,5 +1,5 @@
-// A stand-in for Unity, not Unity itself: written from what src/Scripts calls. Objects, components, the frame loop,
-// scenes, velocity, axis-aligned trigger boxes and a raycast; sound and animation print a line each.
+// A stand-in for Unity, not Unity itself, written from what src/Scripts calls: no rendering, boxes for physics,
+// and sound and animation print a line each.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -217,7 +217,7 @@ public class Transform : Component
 
     public Vector3 right => Turn(new Vector3(1, 0, 0), worldYaw);
     public void LookAt(Transform target) => forward = target.position - position;
-    static Vector3 Turn(Vector3 v, float a) => new Vector3(v.x * MathF.Cos(a) + v.z * MathF.Sin(a), v.y, v.z * MathF.Cos(a) - v.x * MathF.Sin(a));
+    static Vector3 Turn(Vector3 v, float a) => new(v.x * MathF.Cos(a) + v.z * MathF.Sin(a), v.y, v.z * MathF.Cos(a) - v.x * MathF.Sin(a));
 }
 
 public class WaitForSeconds
@@ -260,7 +260,7 @@ public class Collider : Behaviour
 
 public class BoxCollider : Collider
 {
-    public Vector3 size = new Vector3(1, 1, 1);
+    public Vector3 size = new(1, 1, 1);
     internal float Low(int axis) => transform.position[axis] - size[axis] / 2;
     internal bool Overlaps(BoxCollider other) => Enumerable.Range(0, 3).All(i => Low(i) < other.Low(i) + other.size[i] && other.Low(i) < Low(i) + size[i]);
 }
@@ -304,16 +304,16 @@ public class SerializeField : Attribute
 
 public record struct Vector3(float x, float y, float z)
 {
-    public static Vector3 zero => new Vector3(0, 0, 0);
+    public static Vector3 zero => new(0, 0, 0);
     public float this[int i] => i == 0 ? x : i == 1 ? y : z;
     public float magnitude => MathF.Sqrt(Dot(this, this));
     public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
     public void Normalize() => this = normalized;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) => vector.magnitude > maxLength ? vector.normalized * maxLength : vector;
-    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
-    public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+    public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
 }
 
 // A turn about the vertical axis, in radians.
@@ -357,7 +357,7 @@ public static class Input
 public class Camera : Behaviour
 {
     public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
-    public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position + new Vector3(pos.x, 0, pos.y), new Vector3(0, -1, 0));
+    public Ray ScreenPointToRay(Vector3 pos) => new(transform.position + new Vector3(pos.x, 0, pos.y), new Vector3(0, -1, 0));
 }
 
 public class Animator : Behaviour
