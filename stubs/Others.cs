@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.pending = sceneBuildIndex;
-        public static Scene GetActiveScene() => new Scene(Engine.active);
+        public static Scene GetActiveScene() => new(Engine.active);
     }
 }
 

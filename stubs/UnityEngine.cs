@@ -189,7 +189,7 @@ public class MonoBehaviour : Behaviour
     internal void Send(string message, params object[] args) => GetType().GetMethod(message, Engine.Any)?.Invoke(this, args);
 }
 
-// Turns about the vertical axis only: the game is seen from above.
+// Turns about the vertical axis only.
 public class Transform : Component
 {
     public Transform parent;
@@ -314,6 +314,7 @@ public record struct Vector3(float x, float y, float z)
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+    public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
 // A turn about the vertical axis, in radians.
@@ -332,8 +333,8 @@ public static class Random
 
 public static class Time
 {
-    public static float time, deltaTime, timeScale = 1, fixedDeltaTime = 0.02f;
-    internal static float real, fixedTime;
+    public static float time, deltaTime, timeScale = 1, fixedDeltaTime = 0.02f, fixedTime;
+    internal static float real;
 }
 
 public enum KeyCode

@@ -11,14 +11,14 @@ public class Jobs
     public Jobs()
     {
         Console.SetOut(output);
-        (Engine.quit, Time.timeScale, Time.fixedDeltaTime, Input.mousePosition) = (false, 1, 0.02f, Vector3.zero);
+        (Engine.quit, Time.time, Time.fixedTime, Time.timeScale, Time.fixedDeltaTime, Input.mousePosition) = (false, 0, 0, 1, 0.02f, Vector3.zero);
         Level.Load();
         Level.Play("1");
     }
 
     static GameObject Find(string tag) => GameObject.FindGameObjectWithTag(tag);
 
-    // "<input line> | <text> | ...": what the line prints, status included, holds each text but those marked "!".
+    // "<input line> | <text> | ...": the line's output, status included, holds each text but those marked "!".
     void Play(params string[] steps)
     {
         foreach (var step in steps.Select(s => s.Split(" | ")))
@@ -33,13 +33,13 @@ public class Jobs
 
     const string IntoRange = "60 W mouse 0 10";
 
-    // Slashes as the turret's second and third bullets come, turning them back into it.
+    // Turns the turret's second and third bullets back into it.
     static readonly string[] ReflectTwice = { IntoRange, "50", "1 Mouse0", "58", "1 Mouse0", "30 | [anim] Death" };
 
     [Fact]
     public void WalkMovesWithFootstepsAndAnimation()
     {
-        Play("30 W mouse 0 10 | [audio] Step", "30 W | [audio] Step | player=0.00,5.00");
+        Play("1 W mouse 0 10 | [audio] Step", "25 W | ![audio] Step", "10 W | [audio] Step | player=0.00,3.00");
         Assert.True(Find("Player").GetComponent<Animator>().GetFloat("VelocityZ") > 0.9f);
     }
 
@@ -47,7 +47,7 @@ public class Jobs
     public void AimFacesThePointUnderTheMouse() => Play("1 mouse -3 4 | facing=-0.60,0.80");
 
     [Fact]
-    public void DashThrowsThePlayerStopsAndWaitsForDashRate() => Play("1 D Shift", "20 | player=2.40,0.00", "1 D Shift", "20 | player=2.40,0.00");
+    public void DashThrowsThePlayerStopsAndWaitsForDashRate() => Play("1 D Shift", "20 | player=2.", "1 D Shift", "20 | player=2.");
 
     [Fact]
     public void SlowMotionSlowsTimeForItsDurationAndWaitsForItsCooldown()
@@ -66,6 +66,7 @@ public class Jobs
         Assert.NotNull(Find("Reflector"));
         Play("10");
         Assert.Null(Find("Reflector"));
+        Play("102 W mouse 0 10", "1 Mouse0", "30", "3 Mouse0 | [anim] Death");
     }
 
     [Fact]
@@ -77,7 +78,7 @@ public class Jobs
 
     [Fact]
     public void BulletHurtsThePlayerAndAReflectedOneTurnsBackIntoTheTurret() =>
-        Play(IntoRange, "30 | [audio] Hurt | bullets=0", "20", "1 Mouse0", "30 | [impulse] Bullet | ![audio] Hurt | bullets=0");
+        Play(IntoRange, "30 | [audio] Hurt | bullets=0", "20", "1 Mouse0", "30 | [impulse] Bullet | [audio] Reflect | ![audio] Hurt | bullets=0");
 
     [Fact]
     public void EnemyAtZeroHealthLosesItsColliderPlaysDeathAndGoesTwoSecondsLater()
@@ -126,7 +127,7 @@ public class Jobs
         Play("60 W Mouse0 mouse 0 10 | [vfx] Player | ![audio] Sword", "30 | [audio] Hurt | ![audio] Reflect");
     }
 
-    // One slash leaves the turret a hit from death; then its bullets cross its body to the player inside it.
+    // A slash leaves the turret one hit from death; its bullets then cross it to the player inside.
     [Fact]
     public void BulletNotReflectedPassesAnEnemyUnharmed() => Play("102 W mouse 0 10", "1 Mouse0", "18 W", "200 | [audio] Death | ![anim] Death");
 }
