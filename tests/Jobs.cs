@@ -44,7 +44,7 @@ public class Jobs
     }
 
     [Fact]
-    public void AimFacesThePointUnderTheMouse() => Play("1 mouse -3 4 | facing=-0.60,0.80");
+    public void AimFacesThePointUnderTheMouse() => Play("mouse -3 4 | facing=-0.60,0.80");
 
     [Fact]
     public void DashThrowsThePlayerStopsAndWaitsForDashRate() => Play("1 D Shift", "20 | player=2.", "1 D Shift", "20 | player=2.");
@@ -106,7 +106,7 @@ public class Jobs
     {
         Play("1 Space", "1 Escape | [audio] Pause | paused=True gameOver=False timeScale=0.00", "30 W Mouse0 mouse 5 0 | player=0.00,0.00 facing=0.00,1.00 | ![vfx]");
         Assert.True(Level.pauseScreen.activeSelf);
-        Play("1 Escape | paused=False gameOver=False timeScale=0.30", "1 Escape", "resume | paused=False gameOver=False timeScale=0.30");
+        Play("1 Escape | paused=False gameOver=False timeScale=0.30", "130 Escape | timeScale=0.00", "resume | paused=False gameOver=False timeScale=0.30", "120 | timeScale=1.00");
         Assert.False(Level.pauseScreen.activeSelf);
         Play("quit", "60 W | player=0.00,0.00");
     }

@@ -44,7 +44,7 @@ public static class Level
         Input.axes["Horizontal"] = Held("D") - Held("A");
         Input.down.UnionWith(Enum.GetValues<KeyCode>().Where(k => words.Contains(k == KeyCode.LeftShift ? "Shift" : k.ToString())));
         int mouse = words.IndexOf("mouse");
-        if (mouse > 0)
+        if (mouse >= 0)
             Input.mousePosition = new Vector3(float.Parse(words[mouse + 1]), float.Parse(words[mouse + 2]), 0);
         for (int i = int.TryParse(words[0], out int frames) ? frames : 1; i > 0 && !Engine.quit; i--)
             Engine.Step();

@@ -22,7 +22,7 @@ public class SlowMotion : MonoBehaviour
         Time.timeScale = slowdownForce;
         Time.fixedDeltaTime = Time.timeScale * 0.02f;
         postProcessing.SetActive(true);
-        yield return new WaitForSecondsRealtime(slowdownDuration);
+        yield return new WaitForSeconds(slowdownDuration * slowdownForce);
         Time.timeScale = 1;
         Time.fixedDeltaTime = fixedTime;
         postProcessing.SetActive(false);
