@@ -9,7 +9,7 @@ public class LevelPassed : MonoBehaviour
         var allEnemies = GameObject.FindGameObjectsWithTag("Enemy");
         if (other.CompareTag("Player")) {
             
-            if (other.CompareTag("Player") && allEnemies.Length == 0)
+            if (allEnemies.Length == 0)
             {
                 gameOverMenu.ActivateMenu();
             }
