@@ -44,7 +44,7 @@ public class PlayerMovement : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.Space) && Time.time > nextSlowmotion)
             {
-                slowMotion.isInSlowmotion();
+                slowMotion.StartSlowMotion();
                 nextSlowmotion = Time.time + slowMotionCD;
             }
         }

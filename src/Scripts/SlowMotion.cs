@@ -9,7 +9,7 @@ public class SlowMotion : MonoBehaviour
     [SerializeField] private GameObject postProcessing;
     [SerializeField] private AudioSource slowMotionEffect;
     [SerializeField] private AudioSource BGMusic;
-    public void isInSlowmotion()
+    public void StartSlowMotion()
     {
         StartCoroutine(SlowMotionTime());
     }
