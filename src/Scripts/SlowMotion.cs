@@ -18,13 +18,13 @@ public class SlowMotion : MonoBehaviour
     {
         slowMotionEffect.Play();
         BGMusic.pitch = 0.5f;
-        float fixedTime = Time.fixedDeltaTime;
+        float fixedDeltaTime = Time.fixedDeltaTime;
         Time.timeScale = slowdownForce;
         Time.fixedDeltaTime = Time.timeScale * 0.02f;
         postProcessing.SetActive(true);
         yield return new WaitForSeconds(slowdownDuration * slowdownForce);
         Time.timeScale = 1;
-        Time.fixedDeltaTime = fixedTime;
+        Time.fixedDeltaTime = fixedDeltaTime;
         postProcessing.SetActive(false);
         slowMotionEffect.Pause();
         BGMusic.pitch = 1f;
